@@ -87,28 +87,11 @@ namespace GfiAppFramework
 
     public static class Framework
     {
-        private static readonly Dictionary<string, PageControl> parts = new Dictionary<string, PageControl>();
         internal static HostWindow Host;
 
-        /// <summary>
-        /// The part held for an id: a plain placeholder showing the id, made the first time it is asked for.
-        /// </summary>
         public static PageControl GetPagePart(string id)
         {
-            PageControl part;
-            if (!parts.TryGetValue(id, out part))
-            {
-                part = new PageControl();
-                part.ID = id;
-                part.Name = id;
-                Label label = new Label();
-                label.Text = id;
-                label.Dock = DockStyle.Fill;
-                label.TextAlign = ContentAlignment.MiddleCenter;
-                part.Controls.Add(label);
-                parts.Add(id, part);
-            }
-            return part;
+            return null == Host ? null : Host.GetPagePart(id);
         }
 
         public static object SendRequest(string senderId, string targetId, string method, bool select, params object[] list)
@@ -145,6 +128,7 @@ namespace GfiAppFramework
     public class HostWindow : Form
     {
         private readonly List<PageControl> pages;
+        private readonly Dictionary<string, PageControl> parts = new Dictionary<string, PageControl>();
         private readonly ToolStripStatusLabel status = new ToolStripStatusLabel();
         private PageControl currentPage;
 
@@ -166,6 +150,27 @@ namespace GfiAppFramework
             statusBar.Items.Add(status);
             Controls.Add(pageBar);
             Controls.Add(statusBar);
+        }
+
+        /// <summary>
+        /// The part held for an id: a plain placeholder showing the id, made the first time it is asked for.
+        /// </summary>
+        internal PageControl GetPagePart(string id)
+        {
+            PageControl part;
+            if (!parts.TryGetValue(id, out part))
+            {
+                part = new PageControl();
+                part.ID = id;
+                part.Name = id;
+                Label label = new Label();
+                label.Text = id;
+                label.Dock = DockStyle.Fill;
+                label.TextAlign = ContentAlignment.MiddleCenter;
+                part.Controls.Add(label);
+                parts.Add(id, part);
+            }
+            return part;
         }
 
         public PageControl CurrentPage

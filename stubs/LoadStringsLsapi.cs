@@ -1,5 +1,6 @@
 // Stand-in for the string table loader (LsapiDotnet): a module's table is the file
-// <module>.strings beside this assembly, one "ID=text" a line.
+// <module>.strings beside the running program, one "ID=text" a line.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -11,8 +12,7 @@ namespace LsapiDotnet
 
         public void Initialize(string module)
         {
-            string folder = Path.GetDirectoryName(typeof(LoadStringsLsapi).Assembly.Location);
-            foreach (string line in File.ReadAllLines(Path.Combine(folder, module + ".strings")))
+            foreach (string line in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, module + ".strings")))
             {
                 int separator = line.IndexOf('=');
                 if (separator > 0)
