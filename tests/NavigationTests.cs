@@ -1,65 +1,12 @@
-using System;
-using System.IO;
 using System.Windows.Forms;
 using CRMIMODULELib;
-using cproxy;
-using gfiappframeworkex;
 using GfiAppFramework;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace cproxy.Tests
 {
-    /// <summary>
-    /// The four pages in a shown host window, as the example joins them, over an empty store.
-    /// </summary>
-    public class PageTests : IDisposable
+    public class NavigationTests : Pages
     {
-        protected readonly CompositeProxy remediate, configuration, tools, general;
-        protected readonly HostWindow host;
-
-        public PageTests()
-        {
-            File.Delete(StoreSnapshot.FilePath);
-            remediate = new CompositeProxy { ID = "idRemediate" };
-            configuration = new CompositeProxy { ID = "idConfiguration" };
-            tools = new CompositeProxy { ID = "idTools" };
-            general = new CompositeProxy { ID = "idGeneral" };
-            host = Open(remediate, configuration, tools, general);
-        }
-
-        protected HostWindow Open(params PageControl[] pages)
-        {
-            HostWindow window = new HostWindow(pages);
-            window.Show();
-            Application.DoEvents();
-            return window;
-        }
-
-        public virtual void Dispose()
-        {
-            host.Dispose();
-            Licensing.FullEdition = false;
-        }
-
-        protected static T Find<T>(Control page, string name) where T : Control
-        {
-            return (T)page.Controls.Find(name, true)[0];
-        }
-
-        protected static TreeNavigationPanelEx Tree(Control page, int number)
-        {
-            return Find<TreeNavigationPanelEx>(page, "treeNavigationPanelEx" + number);
-        }
-
-        protected void Choose(CompositeProxy page, int tree, string id)
-        {
-            host.ShowPage(page);
-            Tree(page, tree).SelectedNode = Tree(page, tree).Nodes.Find(id, true)[0];
-            Application.DoEvents();
-        }
-
         [Fact]
         public void EachPageBuildsItsTreesWithTextsFromTheStringTable()
         {
@@ -162,10 +109,9 @@ namespace cproxy.Tests
             host.ShowPage(general);
             Assert.Equal(1, part.Leaves);
 
-            PasswordStorageConfig passwords = new PasswordStorageConfigClass();
-            passwords.Connect("7C5B7940-3BC4-4888-A8E4-F948A163BD20");
+            PasswordStorageConfig passwords = PasswordStore();
             passwords.LogonType = 2;
-            passwords.SaveUpdates("7C5B7940-3BC4-4888-A8E4-F948A163BD20");
+            passwords.SaveUpdates(StoreId);
             host.StatusText = "busy";
             host.ShowPage(tools);
             Application.DoEvents();
