@@ -778,8 +778,8 @@ namespace cproxy
             edKeyFile.Visible = (cbUsing.SelectedIndex == 3);
             // Exactly one of the password box and the key file box is visible at a time, and the
             // browse button follows the key file box.
-            edPassword.Visible = !edKeyFile.Visible;
-            btnBrowseKeyFile.Visible = edKeyFile.Visible;
+            edPassword.Visible = (cbUsing.SelectedIndex != 3);
+            btnBrowseKeyFile.Visible = (cbUsing.SelectedIndex == 3);
         }
 
         private void cbUsing_SelectedIndexChanged(object sender, EventArgs e)
@@ -799,8 +799,8 @@ namespace cproxy
             }
 
             edKeyFile.Visible = (cbUsing.SelectedIndex == 3);
-            edPassword.Visible = !edKeyFile.Visible;
-            btnBrowseKeyFile.Visible = edKeyFile.Visible;
+            edPassword.Visible = (cbUsing.SelectedIndex != 3);
+            btnBrowseKeyFile.Visible = (cbUsing.SelectedIndex == 3);
 
             CRMIMODULELib.PasswordStorageConfig passwordConfig = new CRMIMODULELib.PasswordStorageConfigClass();
             passwordConfig.Connect("7C5B7940-3BC4-4888-A8E4-F948A163BD20");

@@ -153,6 +153,9 @@ namespace cproxy.Tests
             CompositeProxy restarted = new CompositeProxy { ID = "idTools" };
             using (HostWindow again = Open(restarted))
             {
+                Tree(restarted, 1).SelectedNode = Tree(restarted, 1).Nodes[0];
+                Assert.True(Find<TextBox>(restarted, "edKeyFile").Visible && Find<Button>(restarted, "btnBrowseKeyFile").Visible);
+                Assert.False(Find<TextBox>(restarted, "edPassword").Visible);
                 foreach (CompositeProxy page in new[] { tools, restarted })
                 {
                     Assert.Equal(3, Find<ComboBox>(page, "cbUsing").SelectedIndex);
