@@ -50,7 +50,7 @@ namespace cproxy.Tests
             return window;
         }
 
-        public virtual void Dispose()
+        public void Dispose()
         {
             host.Dispose();
             Licensing.FullEdition = false;
