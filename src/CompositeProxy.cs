@@ -896,6 +896,7 @@ namespace cproxy
                 // changes it, and it saves through edKeyFile_TextChanged.
                 edKeyFile.Text = ofd.FileName;
             }
+            ofd.Dispose();
         }
 
         private void edKeyFile_TextChanged(object sender, EventArgs e)
@@ -1064,6 +1065,7 @@ namespace cproxy
             // from the update options and is passed to the shell's default handler.
             if (e.Url.ToString().Contains("LINKID_InformationAboutFullVersion"))
             {
+                e.Cancel = true;
                 //
                 // Retrieve the full edition information URL
                 //

@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using CRMIMODULELib;
 using GfiAppFramework;
 using Xunit;
 
@@ -22,6 +26,12 @@ namespace cproxy.Tests
             Assert.False(remediate.Controls.OfType<Splitter>().Single().Visible);
             Assert.Null(remediate.ActivePagePart);
             Assert.True(Find<WebBrowser>(remediate, "webBrowserLiteEdition").Visible);
+
+            // The notice's link opens the address from the update options, and the browser stays on the notice.
+            File.WriteAllText(StoreSnapshot.FilePath, "UpdateOptions/LearnAboutFullEditionLink=/bin/true\n");
+            WebBrowserNavigatingEventArgs link = new WebBrowserNavigatingEventArgs(new Uri("file:///Data/Templates/LINKID_InformationAboutFullVersion"), "");
+            typeof(CompositeProxy).GetMethod("webBrowserLiteEdition_Navigating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(remediate, new object[] { null, link });
+            Assert.True(link.Cancel);
 
             host.ShowPage(configuration);
             Assert.True(Holds(configuration, "idAppsInventory"));
