@@ -30,7 +30,7 @@ namespace cproxy.Tests
             // The notice's link opens the address from the update options, and the browser stays on the notice.
             File.WriteAllText(StoreSnapshot.FilePath, "UpdateOptions/LearnAboutFullEditionLink=/bin/true\n");
             WebBrowserNavigatingEventArgs link = new WebBrowserNavigatingEventArgs(new Uri("file:///Data/Templates/LINKID_InformationAboutFullVersion"), "");
-            typeof(CompositeProxy).GetMethod("webBrowserLiteEdition_Navigating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(remediate, new object[] { null, link });
+            typeof(WebBrowser).GetMethod("OnNavigating", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Find<WebBrowser>(remediate, "webBrowserLiteEdition"), new object[] { link });
             Assert.True(link.Cancel);
 
             host.ShowPage(configuration);
