@@ -253,7 +253,7 @@ namespace cproxy
             this.treeNavigationPanelEx1.ShowLines = true;
             this.treeNavigationPanelEx1.ShowRootLines = false;
             this.treeNavigationPanelEx1.TreeContextMenu = null;
-            this.treeNavigationPanelEx1.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeNavigationPanel1_AfterSelect);
+            this.treeNavigationPanelEx1.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeNavigationPanelEx1_AfterSelect);
             // 
             // treeNavigationPanelEx2
             // 
@@ -432,7 +432,7 @@ namespace cproxy
             isActive = false;
         }
 
-        private void treeNavigationPanel1_AfterSelect(object sender, TreeViewEventArgs e)
+        private void treeNavigationPanelEx1_AfterSelect(object sender, TreeViewEventArgs e)
         {
             GFILog.LogInfo(">> {0}", e.Node.Tag);
             string id = (string)e.Node.Tag;
@@ -746,7 +746,7 @@ namespace cproxy
         {
             // True only for alternative credentials (1) or a key file (3). Other logon types need
             // no user name, so those fields are disabled.
-            bool alternateCredentials = !(cbUsing.SelectedIndex != 1 && cbUsing.SelectedIndex != 3);
+            bool alternateCredentials = cbUsing.SelectedIndex == 1 || cbUsing.SelectedIndex == 3;
 
             if (alternateCredentials)
             {
